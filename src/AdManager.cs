@@ -16,6 +16,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     private void Awake()
     {
+        Instance = this;
         RequestInterstitial();
         RequestBanner();
     }
