@@ -1,0 +1,69 @@
+// The host's part, as the engine's player plays it: one script and one AdManager on one object of
+// the stand-in engine, frames at about 60 a second until Application.Quit, and between frames one
+// line of standard input applied as the Inspector and a UI button do in Play mode.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+MonoBehaviour[] components = { new script(), new AdManager() };
+ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+new Thread(() =>
+{
+    string line;
+    do
+    {
+        line = Console.ReadLine();
+        lines.Enqueue(line);
+    }
+    while (line != null);
+}) { IsBackground = true }.Start();
+
+Engine.Start(components);
+Stopwatch clock = Stopwatch.StartNew();
+double last = 0;
+do
+{
+    if (lines.TryDequeue(out string line))
+    {
+        if (line == null) Application.Quit(); // end of input, as closing the window
+        else Apply(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
+    }
+    Thread.Sleep(16);
+}
+while (Engine.Frame(FrameLength()));
+
+float FrameLength()
+{
+    double now = clock.Elapsed.TotalSeconds;
+    float length = (float)(now - last);
+    last = now;
+    return length;
+}
+
+// NAME VALUE sets that public field; NAME alone prints the field, or calls that public method and
+// prints what it returns.
+void Apply(string[] words)
+{
+    if (words.Length == 0) return;
+    foreach (MonoBehaviour component in components)
+    {
+        FieldInfo field = component.GetType().GetField(words[0]);
+        MethodInfo method = component.GetType().GetMethod(words[0], Type.EmptyTypes);
+        if (field != null && words.Length > 1)
+        {
+            field.SetValue(component, Convert.ChangeType(words[1], field.FieldType, CultureInfo.InvariantCulture));
+            return;
+        }
+        if (field != null || method != null)
+        {
+            object value = field != null ? field.GetValue(component) : method.Invoke(component, null);
+            if (field != null || method.ReturnType != typeof(void)) Console.WriteLine(Convert.ToString(value, CultureInfo.InvariantCulture));
+            return;
+        }
+    }
+    Console.WriteLine("neither component has " + words[0]);
+}
