@@ -53,17 +53,12 @@ void Apply(string[] words)
     {
         FieldInfo field = component.GetType().GetField(words[0]);
         MethodInfo method = component.GetType().GetMethod(words[0], Type.EmptyTypes);
-        if (field != null && words.Length > 1)
-        {
-            field.SetValue(component, Convert.ChangeType(words[1], field.FieldType, CultureInfo.InvariantCulture));
-            return;
-        }
-        if (field != null || method != null)
-        {
-            object value = field != null ? field.GetValue(component) : method.Invoke(component, null);
-            if (field != null || method.ReturnType != typeof(void)) Console.WriteLine(Convert.ToString(value, CultureInfo.InvariantCulture));
-            return;
-        }
+        if (field != null && words.Length > 1) field.SetValue(component, Convert.ChangeType(words[1], field.FieldType, CultureInfo.InvariantCulture));
+        else if (field != null) Console.WriteLine(Convert.ToString(field.GetValue(component), CultureInfo.InvariantCulture));
+        else if (method == null) continue;
+        else if (method.ReturnType == typeof(void)) method.Invoke(component, null);
+        else Console.WriteLine(Convert.ToString(method.Invoke(component, null), CultureInfo.InvariantCulture));
+        return;
     }
     Console.WriteLine("neither component has " + words[0]);
 }
