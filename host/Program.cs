@@ -1,6 +1,5 @@
-// The host's part, as the engine's player plays it: one script and one AdManager on one object of
-// the stand-in engine, frames at about 60 a second until Application.Quit, and between frames one
-// line of standard input applied as the Inspector and a UI button do in Play mode.
+// The host: one script and one AdManager on one object of the stand-in engine, about 60 frames a
+// second until Application.Quit, and between frames one line of standard input applied to them.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

@@ -49,6 +49,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     public void HandleOnFailedToLoad(object sender, System.EventArgs args)
     {  
+        this.bannerView.Destroy();
         RequestBanner();
     }
 
@@ -71,6 +72,7 @@ public class AdManager : MonoBehaviour
 
     public void HandleOnFailedToLoadAd(object sender, System.EventArgs args)
     {
+        this.interstitialAd.Destroy();
         RequestInterstitial();
     }
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 
 
 public class script : MonoBehaviour
@@ -79,14 +80,15 @@ public class script : MonoBehaviour
     #region (para las reverga)
 
     /// <summary>
-    /// This schedules itself again every 200 seconds whatever the result. With no connection the
+    /// The page is opened on another thread, so the game runs on meanwhile. Once the result is in,
+    /// this schedules itself again 200 seconds later whatever it is. With no connection the
     /// game quits 5 seconds later. Invoke finds methods by name, so renaming CerrarJuego or
     /// CheckConection means changing these strings too.
     /// </summary>
-    void CheckConection()
+    async void CheckConection()
     {
         //Chequea la conección (por picha no deja llamar a la funcion juntas)
-        Conectado = Internet();
+        Conectado = await Task.Run(Internet);
 
         //Si no se detecta una buena conección
         if (!Conectado)
@@ -112,7 +114,7 @@ public class script : MonoBehaviour
         try
         {
             //Este tranza que permite crear un stream con datos de funciones del sistema
-            WebClient client = new WebClient();
+            using WebClient client = new WebClient();
             Stream stream = client.OpenRead("http://www.google.com");
             stream.Close();
             return true;
@@ -163,7 +165,7 @@ public class script : MonoBehaviour
             // ReadSingle or ReadInt32 throw.
             FileStream stream = File.Open(rutaArchivo, FileMode.Open); // creamos la variable stream para abrir el archivo en nuestra ruta
 
-            BinaryReader br = new BinaryReader(stream); // lector para leer los datos
+            using BinaryReader br = new BinaryReader(stream); // lector para leer los datos
 
             DatosAGuardar datosAGuardar = new DatosAGuardar(); //nuestro archivo lo haremos igual al scrpt
             datosAGuardar.Tiempo3Archivo = br.ReadSingle();

@@ -1,6 +1,5 @@
-// Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): no network and no real ad, only
-// the members that AdManager calls. Every request fills unless a test sets Ad.FailLoads; a load's
-// result is raised on a later frame of the stand-in engine; Show and Destroy print a line.
+// Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): only the members AdManager calls,
+// no network. A load fills, on a later frame, unless a test sets Ad.FailLoads; Show and Destroy print.
 using System;
 using UnityEngine;
 

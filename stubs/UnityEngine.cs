@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine (UnityEngine): not Unity, only the members that src/ calls, and
 // Engine, a frame loop that plays the engine's part for one object.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
+using Pending = System.Collections.Generic.List<(float at, System.Action action)>;
 
 namespace UnityEngine
 {
@@ -36,21 +37,23 @@ namespace UnityEngine
     /// <summary>
     /// Start calls Awake on each component, then Start on each. Frame advances game time by its
     /// length, calls Update on each, then runs what has come due; after a frame in which
-    /// Application.Quit was called, it calls OnDestroy on each and returns false.
+    /// Application.Quit was called, it calls OnDestroy on each and returns false. What an await
+    /// hands back runs on the next frame of the run.
     /// </summary>
     public static class Engine
     {
         internal static bool quitting;
         private static float time;
         private static MonoBehaviour[] components;
-        private static readonly List<(float at, Action action)> pending = new List<(float at, Action action)>();
+        private static Pending pending;
 
         public static void Start(params MonoBehaviour[] components)
         {
             Engine.components = components;
             time = 0;
             quitting = false;
-            pending.Clear();
+            pending = new Pending();
+            SynchronizationContext.SetSynchronizationContext(new Context());
             foreach (MonoBehaviour component in components) Call(component, "Awake");
             foreach (MonoBehaviour component in components) Call(component, "Start");
         }
@@ -59,11 +62,13 @@ namespace UnityEngine
         {
             time += length;
             foreach (MonoBehaviour component in components) Call(component, "Update");
-            foreach (var due in pending.FindAll(p => p.at <= time))
+            Pending due;
+            lock (pending)
             {
-                pending.Remove(due);
-                due.action();
+                due = pending.FindAll(p => p.at <= time);
+                pending.RemoveAll(p => p.at <= time);
             }
+            foreach (var each in due) each.action();
             bool quit = quitting;
             quitting = false;
             if (quit) foreach (MonoBehaviour component in components) Call(component, "OnDestroy");
@@ -73,12 +78,22 @@ namespace UnityEngine
         /// <summary>Runs the action on the first later frame that ends delay seconds from now or after.</summary>
         internal static void Later(float delay, Action action)
         {
-            pending.Add((time + delay, action));
+            lock (pending) pending.Add((time + delay, action));
         }
 
         internal static void Call(MonoBehaviour component, string methodName)
         {
             component.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(component, null);
+        }
+
+        private class Context : SynchronizationContext
+        {
+            private readonly Pending run = pending;
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                lock (this.run) this.run.Add((0, () => callback(state)));
+            }
         }
     }
 }

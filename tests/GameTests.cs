@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
@@ -40,6 +42,13 @@ public class GameTests : IDisposable
         script game = new script();
         Engine.Start(game, new AdManager());
         return game;
+    }
+
+    /// <summary>A second for a connection check's result, then a zero-length frame that takes it in.</summary>
+    private static void Wait()
+    {
+        Thread.Sleep(1000);
+        Engine.Frame(0);
     }
 
     /// <summary>True when the game did not quit.</summary>
@@ -91,12 +100,20 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void WithNoNetworkQuitsFiveSecondsAfterStartAndChecksAgainAt200()
+    public void RunsWhileTheCheckWaitsAndWithNoNetworkQuitsFiveSecondsAfterItAndChecksAgainAt200()
     {
+        TcpListener silent = new TcpListener(IPAddress.Loopback, 0); // takes the request, never answers
+        silent.Start();
+        ProxyAt(((IPEndPoint)silent.LocalEndpoint).Port);
         Start();
+        Assert.True(Run(10));
+        silent.Stop();
+        Wait();
         Assert.True(Run(4));
         Assert.False(Engine.Frame(1));
-        Assert.True(Run(199));
+        Assert.True(Run(195));
+        Wait();
+        Assert.True(Run(4));
         Assert.False(Engine.Frame(1));
     }
 
@@ -105,10 +122,13 @@ public class GameTests : IDisposable
     {
         Page page = new Page(0);
         ProxyAt(page.Port);
-        Assert.True(Start().Internet());
+        Start();
+        Wait();
         Assert.True(Run(100));
         page.Stop();
-        Assert.True(Run(104));
+        Assert.True(Run(100));
+        Wait();
+        Assert.True(Run(4));
         Assert.False(Engine.Frame(1));
     }
 
@@ -124,6 +144,7 @@ public class GameTests : IDisposable
         Ad.FailLoads = false;
         Engine.Frame(1);
         Assert.Equal(1, this.Count(BannerShown));
+        Assert.Equal(1, this.Count("BannerView YOUR_BANNER_AD_UNIT_ID destroyed"));
         Engine.Frame(1);
         Assert.Equal(2, this.Count(BannerShown));
     }
@@ -138,12 +159,13 @@ public class GameTests : IDisposable
         Engine.Frame(1);
         AdManager.Instance.ShowInterstitial();
         Assert.Equal(0, this.Count(InterstitialShown));
+        Assert.Equal(1, this.Count("InterstitialAd YOUR_INTERSTITIAL_AD_UNIT_ID destroyed"));
 
         Engine.Frame(1);
         AdManager.Instance.ShowInterstitial();
         Assert.Equal(1, this.Count(InterstitialShown));
         Engine.Frame(1);
-        Assert.Equal(1, this.Count("InterstitialAd YOUR_INTERSTITIAL_AD_UNIT_ID destroyed"));
+        Assert.Equal(2, this.Count("InterstitialAd YOUR_INTERSTITIAL_AD_UNIT_ID destroyed"));
         Engine.Frame(1);
         AdManager.Instance.ShowInterstitial();
         Assert.Equal(2, this.Count(InterstitialShown));
